@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class chgScreenSizeNGUI : MonoBehaviour {
+
+	public int designSizeX = 1137;
+	public int designSizeY = 640;
+
+	void Awake () {
+
+        float with  = (float)this.designSizeX / (float)this.designSizeY;
+		float height = (float)Screen.width / (float)Screen.height;
+		// Scales by screen aspect relative to the design aspect, e.g. 4:3 against 1137:640 gives
+		// about 0.75.
+		transform.localScale = new Vector3( height / with  , height / with , 1f );
+
+	}
+}

@@ -25,6 +25,8 @@ namespace UnityEngine
 
 		public static string sceneName { get; private set; }
 		public static int frameCount { get; private set; }
+		/// <summary>Frames run since the scene was loaded.</summary>
+		public static int sceneFrames { get; private set; }
 		/// <summary>Every line that Debug, audio, animator and ads wrote, for the tests to read.</summary>
 		public static readonly List<string> log = new List<string>();
 		/// <summary>Errors and exceptions that the scripts raised (Unity logs them and goes on).</summary>
@@ -35,7 +37,8 @@ namespace UnityEngine
 		public static bool HasScene(string name) { return scenes.ContainsKey(name); }
 
 		public static void RegisterPrefab(string path, GameObject go) { MakePrefab(go); prefabs[path] = go; }
-		internal static void MakePrefab(GameObject go)
+		/// <summary>Makes an object a template kept out of the scene: never updated, never found.</summary>
+		public static void MakePrefab(GameObject go)
 		{
 			go.isPrefab = true;
 			objects.Remove(go);
@@ -93,6 +96,7 @@ namespace UnityEngine
 			try { scenes[name](); }
 			finally { building = false; }
 			sceneName = name;
+			sceneFrames = 0;
 			foreach (GameObject go in objects.ToArray())
 				if (go.transform.parent == null) Refresh(go);
 		}
@@ -107,6 +111,7 @@ namespace UnityEngine
 			}
 			lastFrame = DateTime.UtcNow;
 			frameCount++;
+			sceneFrames++;
 			Time.time += Time.deltaTime;
 			Time.realtimeSinceStartup += Time.deltaTime;
 

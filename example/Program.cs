@@ -164,7 +164,7 @@ public static class Program
 			TextMesh mesh = go.GetComponent<TextMesh>();
 			if (mesh != null) parts.Add("text \"" + mesh.text + "\"");
 			Renderer r = go.GetComponent<Renderer>();
-			if (r is SpriteRenderer sr) parts.Add("colour " + sr.color);
+			if (r is SpriteRenderer sr && sr.enabled) parts.Add("colour " + sr.color);
 			else if (r != null && r.enabled) parts.Add("shown");
 			Animator anim = go.GetComponent<Animator>();
 			if (anim != null) parts.Add("state " + anim.state);

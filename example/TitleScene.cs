@@ -60,6 +60,7 @@ public static class TitleScene
 		Key("消", pad, true);
 
 		tc.helpGO = Make.Hidden(Make.Obj("Help", panel));
+		Make.Label("HelpText", tc.helpGO, "ヘルプ");
 		tc.mySound = GameObject.Find("MyMainSound").GetComponent<MyMainSound>();
 	}
 

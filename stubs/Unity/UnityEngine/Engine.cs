@@ -261,8 +261,9 @@ namespace UnityEngine
 			if (o is GameObject go)
 			{
 				foreach (Transform c in go.transform.children.ToArray()) DestroyNow(c.gameObject);
-				foreach (Component c in go.components.ToArray()) DestroyNow(c);
+				foreach (Component c in go.components.ToArray()) if (!(c is Transform)) DestroyNow(c);
 				go.destroyed = true;
+				go.transform.destroyed = true;
 				if (go.transform.parentTransform != null) go.transform.parentTransform.children.Remove(go.transform);
 				return;
 			}

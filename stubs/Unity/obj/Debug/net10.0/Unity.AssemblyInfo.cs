@@ -13,7 +13,7 @@ using System.Reflection;
 [assembly: System.Reflection.AssemblyCompanyAttribute("UnityStandIn")]
 [assembly: System.Reflection.AssemblyConfigurationAttribute("Debug")]
 [assembly: System.Reflection.AssemblyFileVersionAttribute("1.0.0.0")]
-[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+5c06a953e177ba1bb12782ce42cc87faba50ce6d")]
+[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+1df0072381a9d9ec6a5e7cba44da4274a86872f6")]
 [assembly: System.Reflection.AssemblyProductAttribute("UnityStandIn")]
 [assembly: System.Reflection.AssemblyTitleAttribute("UnityStandIn")]
 [assembly: System.Reflection.AssemblyVersionAttribute("1.0.0.0")]

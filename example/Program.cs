@@ -153,6 +153,7 @@ public static class Program
 	{
 		List<string> lines = new List<string>();
 		GameObject root = under == null ? null : GameObject.Find(under);
+		if (under != null && root == null) { lines.Add("no object " + under); return lines; }
 		foreach (GameObject go in AllObjects())
 		{
 			if (root != null && !IsUnder(go.transform, root.transform)) continue;

@@ -91,7 +91,7 @@ public abstract class GameTest : IDisposable
 	protected static void Until(Func<bool> condition, float seconds = 20f)
 	{
 		for (int i = 0; i < seconds * 60 && !condition(); i++) Program.Frame();
-		Assert.True(condition(), "condition not met in time");
+		Assert.True(condition(), "condition not met in time; the log ends:\n" + string.Join("\n", Engine.log.GetRange(Math.Max(0, Engine.log.Count - 20), Math.Min(20, Engine.log.Count))));
 	}
 
 	protected static string Label(string name) { return GameObject.Find(name).GetComponent<UILabel>().text; }

@@ -734,6 +734,7 @@ public class controller : MonoBehaviour {
 	public void BtnPush_GameStart() {
 		gameData.snd.PlaySoundButton();
 		DispPanel01Sub_ItemSort();
+		gameData.SaveDatas();
 		gameData.gameStatus = gameInfoDatas._GAME_STATUS.START;
 		DispPanel06();
 		GameStartCountInit();

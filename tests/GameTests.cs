@@ -83,6 +83,10 @@ public class GameTests : GameTest
 		Until(() => Shown("Panel02"), 1f);
 		Assert.Equal("item_allslice", Sprite("ItemSlot1/Pic"));
 		Assert.False(Shown("ItemSlot3"));
+
+		Stage();
+		Assert.Equal("細切", Label("Slot1/Name"));
+		Assert.Equal("item_sword", Sprite("Slot2/Pic"));
 	}
 
 	[Fact]

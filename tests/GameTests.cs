@@ -98,6 +98,7 @@ public class GameTests : GameTest
 		Vector3 p = Camera.main.WorldToScreenPoint(m.transform.position);
 		Program.Slash(p.x, p.y + 200, p.x, p.y - 200);
 		Assert.Contains("Split 1 Point=100", Engine.log);
+		Until(() => Engine.FindAll<Meisan>().Any(x => x.name == m.name + "(c)"), 1f);
 		Assert.True(Data.SlashPoint >= 100);
 		Assert.Equal(string.Format("{0:0000000000}", Data.SlashPoint), Label("Point"));
 
@@ -154,18 +155,72 @@ public class GameTests : GameTest
 	}
 
 	[Fact]
-	public void StopFreezesItemsUntilItsGaugeRunsOut()
+	public void StopFreezesItemsUntilItsGaugeRunsOutAndKunaiCutWhatTheyMeet()
 	{
 		MyPrefs.data.items[0] = 1;
+		MyPrefs.data.items[10] = 1;
 		Stage();
-		Play("01");
+		Play("01", "11");
 		Meisan m = WholeItemOnScreen();
 		Run("send Controller BtnPush_ItemUse01");
 		Vector3 at = m.transform.position;
 		Run("wait 5");
 		Assert.Equal(at, m.transform.position);
+
+		int before = Data.SlashPoint;
+		Vector3 p = Camera.main.WorldToScreenPoint(at);
+		Run("send Controller BtnPush_ItemUse02", "touch " + p.x + " " + p.y, "release " + p.x + " " + p.y);
+		Until(() => Data.SlashPoint > before, 1f);
+		Assert.Contains("[audio] play seKunaiShot", Engine.log);
 		Run("wait 5.1");
 		Assert.NotEqual(at, m.transform.position);
+	}
+
+	[Fact]
+	public void BombItemsKeepBombsAway()
+	{
+		MyPrefs.data.items[4] = 1;
+		Stage(2, 46);
+		Play("05");
+		Run("send Controller BtnPush_ItemUse01", "wait 2.5");
+		Assert.Empty(Engine.FindAll<Bomb>());
+		Assert.False(Played("seBombDisp"));
+
+		MyPrefs.data.items[0] = 1;
+		MyPrefs.data.items[3] = 1;
+		Stage(2, 46);
+		Assert.Equal("ボム少なめ", Label("Slot1/Name"));
+		Run("send Controller BtnPush_Item01");
+		Play("01", "04");
+		Until(() => Engine.FindAll<Bomb>().Any(b => b.transform.position.y > -3f), 10f);
+		Run("send Controller BtnPush_ItemUse01", "send Controller BtnPush_ItemUse02");
+		Vector3 b = Camera.main.WorldToScreenPoint(Engine.FindAll<Bomb>().First(x => x.transform.position.y > -3f).transform.position);
+		Program.Slash(b.x, b.y + 200, b.x, b.y - 200);
+		Assert.True(Played("seBombSafe"));
+		Assert.Equal(0, Data.OutCount);
+		Assert.Equal(0f, Data.BomingTime);
+	}
+
+	[Fact]
+	public void ScoringAddsComboChainAndDoubleBonuses()
+	{
+		Stage();
+		Play();
+		gameInfoDatas d = Data;
+		d.PointManageTouch(true);
+		d.PointManage(1, Vector3.zero, false);
+		d.PointManage(1, Vector3.zero, false);
+		d.PointManageTouch(false);
+		Assert.Equal(400, d.SlashPoint);
+		Run("wait 0.3");
+		d.PointManageTouch(true);
+		d.PointManage(2, Vector3.zero, false);
+		d.PointManageTouch(false);
+		Assert.Equal(470, d.SlashPoint);
+		Assert.Equal("2", GameObject.Find("PointChain").GetComponent<TextMesh>().text);
+		d.ItemExpup = true;
+		d.PointManage(9, Vector3.zero, true);
+		Assert.Equal(472, d.SlashPoint);
 	}
 
 	[Fact]

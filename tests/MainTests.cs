@@ -39,8 +39,10 @@ public class MainTests : GameTest
 	{
 		Player();
 		Start("Main");
+		Run("tap pr14", "wait 0.3");
 		Vector3 start = CameraPos;
 		Run("touch 568 320", "drag 668 320", "release 668 320");
+		Assert.False(GameObject.Find("DetailPanel").GetComponent<DetailPanelScript>().isShowDetailPanel);
 		Assert.Equal(start.x - 125f, CameraPos.x, 1);
 		for (int i = 0; i < 3; i++) Run("touch 0 320", "drag 1136 320", "release 1136 320");
 		Assert.Equal(-3160f, CameraPos.x);

@@ -44,6 +44,11 @@ public class TitleTests : GameTest
 		Start("Title");
 		Assert.False(Shown("BonusPanel"));
 
+		MyPrefs.data.lastLoginDateTimeStr = DateTime.Today.AddDays(-3).ToString();
+		Start("Title");
+		Assert.False(Shown("BonusPanel"));
+		Assert.Equal(0, MyPrefs.data.howManyLoginDays);
+
 		MyPrefs.data.lastLoginDateTimeStr = DateTime.Today.AddDays(-1).ToString();
 		MyPrefs.data.howManyLoginDays = 9;
 		Start("Title");
@@ -83,7 +88,9 @@ public class TitleTests : GameTest
 		Run("pos Select1ScrollView 0 960", "send TitleController actionSelect1Decide");
 		Assert.StartsWith("東京", Label("DefaultName"));
 		Run("send TitleController actionSelect2Close", "send TitleController actionSelect1Decide");
-		Run("send は push", "send ゜ push", "send つ push", "send 小文字 push", "send か push", "send ゛ push", "send 消 push");
+		Run("send あ push", "send ゛ push");
+		Assert.Equal("あ", Label("InputName"));
+		Run("send 消 push", "send は push", "send ゜ push", "send つ push", "send 小文字 push", "send か push", "send ゛ push", "send 消 push");
 		Assert.Equal("ぱっ", Label("InputName"));
 		Assert.False(Shown("DefaultName"));
 		for (int i = 0; i < 8; i++) Run("send あ push");

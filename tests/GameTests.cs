@@ -177,6 +177,27 @@ public class GameTests : GameTest
 	}
 
 	[Fact]
+	public void ExplodeAndSwordCutWithoutASwipeThrough()
+	{
+		MyPrefs.data.items[0] = MyPrefs.data.items[8] = MyPrefs.data.items[9] = 1;
+		Stage();
+		Play("01", "09", "10");
+		Meisan m = WholeItemOnScreen();
+		Run("send Controller BtnPush_ItemUse01", "send Controller BtnPush_ItemUse02");
+		Vector3 p = Camera.main.WorldToScreenPoint(m.transform.position);
+		int before = Data.SlashPoint;
+		Run("touch " + p.x + " " + p.y, "release " + p.x + " " + p.y);
+		Assert.True(Data.SlashPoint > before);
+		Assert.True(Played("seExplosion"));
+
+		Run("wait 0.5", "send Controller BtnPush_ItemUse03");
+		before = Data.SlashPoint;
+		Run("touch 20 " + p.y, "drag 40 " + p.y, "drag 60 " + p.y, "release 60 " + p.y);
+		Assert.True(Data.SlashPoint > before);
+		Assert.NotEmpty(Engine.FindAll<ParticleslashEffect>());
+	}
+
+	[Fact]
 	public void BombItemsKeepBombsAway()
 	{
 		MyPrefs.data.items[4] = 1;

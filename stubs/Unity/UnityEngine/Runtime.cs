@@ -21,7 +21,7 @@ namespace UnityEngine
 		public static float dpi = 326f;
 	}
 
-	public enum KeyCode { None, Escape, Home, Menu, Space, Return }
+	public enum KeyCode { None, Escape, Home }
 
 	public static class Input
 	{
@@ -29,7 +29,7 @@ namespace UnityEngine
 		public static bool GetKeyDown(KeyCode key) { return Engine.keysDown.Contains(key); }
 	}
 
-	public enum RuntimePlatform { Android, IPhonePlayer }
+	public enum RuntimePlatform { Android }
 
 	public static class Application
 	{

@@ -9,16 +9,12 @@ public class BattleStageDataManager {
 	private static string[] patterns = new string[] {"AR","AL","BR","BL","C","D","E","F","GR","GL","HR","HL","IR","IL","JR","JL","KR","KL","LR","LL","MR","ML","NR","NL","OR","OL","PR","PL","QR","QL","RR","RL","SR","SL"};
 	private static string[] bombPatterns = new string[] {"BAR","BAL","BBR","BBL","BC","BD","BE","BF","BGR","BGL","BHR","BHL","BIR","BIL","BJR","BJL","BKR","BKL","BLR","BLL","BMR","BML","BNR","BNL","BOR","BOL","BPR","BPL","BQR","BQL","BRR","BRL","BSR","BSL"};
 
-	private static int getPatternCount(int difficulty, int level) {
-		return 6 + level / 4 + difficulty * 2;
-	}
-
 	/// <summary>
 	/// level is the region's prefNo, 0 to 46; the first levels use only the first patterns.
 	/// </summary>
 	public static string[] getDatas(int difficulty, int level) {
 		List<string> datas = new List<string>();
-		int count = getPatternCount(difficulty, level);
+		int count = 6 + level / 4 + difficulty * 2;
 		float wait = System.Math.Max(1.0f, 3.0f - level * 0.04f - difficulty * 0.3f);
 		int bombEvery = System.Math.Max(2, 6 - level / 10 - difficulty);
 		int kinds = System.Math.Min(patterns.Length, 4 + level);

@@ -273,7 +273,7 @@ public class TitleController : MonoBehaviour
             Application.LoadLevel("Main");
         } else {
             MyUtility.HideBanner();
-            setSelect1List();
+            if (Select1List.transform.childCount == 0) setSelect1List();
             NGUITools.SetActive(select1GO, true);
         }
     }

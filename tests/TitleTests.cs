@@ -79,11 +79,10 @@ public class TitleTests : GameTest
 	{
 		MyPrefs.data.isLoaded = true;
 		Start("Title");
-		Run("send TitleController actionStart");
+		Run("send TitleController actionStart", "send TitleController actionSelect1Close", "send TitleController actionStart");
+		Assert.True(Shown("Select1"));
 		Assert.Equal(47, GameObject.Find("Select1List").transform.childCount);
 		Assert.Equal("沖縄県", GameObject.Find("Select1List").transform.GetChild(46).GetComponent<UILabel>().text);
-		Run("send TitleController actionSelect1Close", "send TitleController actionStart");
-		Assert.True(Shown("Select1"));
 
 		Run("pos Select1ScrollView 0 960", "send TitleController actionSelect1Decide");
 		Assert.StartsWith("東京", Label("DefaultName"));

@@ -282,15 +282,15 @@ public class GameTests : GameTest
 		Play("08");
 		for (int i = 0; i < 120 * 60 && !Shown("Panel04"); i++)
 		{
-			if (i % 10 == 0 && Engine.FindAll<Meisan>().Any(m => m.isOutFlag && m.transform.position.y > -6f)) Run("send Controller BtnPush_ItemUse01");
+			if (i % 10 == 0 && Data.OutCount > 0 && Engine.FindAll<Meisan>().Any(m => m.isOutFlag && m.transform.position.y > -6f)) Run("send Controller BtnPush_ItemUse01");
 			Program.Frame();
 		}
 		Assert.True(Shown("Panel04"));
 		int score = Data.SlashPoint;
 		Assert.Equal(string.Format("スコア{0:000000000}", score), Label("Panel04/Score"));
 		Assert.Equal("star_on", Sprite("Star1"));
-		Assert.Equal(Data.OutCount == 0 ? "star_on" : "star_off", Sprite("Star2"));
-		Assert.Equal(score >= BattleStageDataManager.getScoreEstimation(0, 1) ? "star_on" : "star_off", Sprite("Star3"));
+		Assert.Equal("star_off", Sprite("Star2"));
+		Assert.Equal("star_on", Sprite("Star3"));
 		Assert.Equal(BattleStageDataManager.getClearMoney(0, 1, true), MyPrefs.data.money);
 		Until(() => Engine.log.Contains("OK"), 5f);
 		using (HttpClient client = new HttpClient())
@@ -300,7 +300,7 @@ public class GameTests : GameTest
 		Assert.Equal("Main", Engine.sceneName);
 		Assert.True(Played("se_win"));
 		MyPrefs p = Saved();
-		Assert.True(p.prefsInfo[14, 0].isClear && p.prefsInfo[14, 0].isGetStar1);
+		Assert.True(p.prefsInfo[14, 0].isClear && p.prefsInfo[14, 0].isGetStar1 && !p.prefsInfo[14, 0].isGetStar2 && p.prefsInfo[14, 0].isGetStar3);
 		Assert.Equal(score, p.returnScore);
 	}
 

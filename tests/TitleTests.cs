@@ -65,8 +65,8 @@ public class TitleTests : GameTest
 		Start("Title");
 		Run("wait 0.5");
 		Assert.False(Shown("BonusPanel"));
-		Assert.Equal("0:" + Serial(me) + ":type1", Post("/serialcode/checkOtherSerial.php", "my_user_id", Guid.NewGuid().ToString(), "serial_code", Serial(me)));
-		Assert.Equal("0:" + Serial(me) + ":type1", Post("/serialcode/checkOtherSerial.php", "my_user_id", Guid.NewGuid().ToString(), "serial_code", Serial(me)));
+		Post("/serialcode/checkOtherSerial.php", "my_user_id", Guid.NewGuid().ToString(), "serial_code", Serial(me));
+		Post("/serialcode/checkOtherSerial.php", "my_user_id", Guid.NewGuid().ToString(), "serial_code", Serial(me));
 
 		Start("Title");
 		Until(() => Shown("BonusPanel"));

@@ -55,8 +55,6 @@ public class GameServer
 		}
 	}
 
-	public void Stop() { listener.Stop(); }
-
 	void Answer(HttpListenerContext context)
 	{
 		HttpListenerRequest request = context.Request;

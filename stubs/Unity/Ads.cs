@@ -12,9 +12,8 @@ public static class AdNetwork
 
 public class NendAdIcon : MonoBehaviour
 {
-	public bool isShowing;
-	public void Show() { isShowing = true; Debug.Log("[ad] show nend icon"); }
-	public void Hide() { isShowing = false; Debug.Log("[ad] hide nend icon"); }
+	public void Show() { Debug.Log("[ad] show nend icon"); }
+	public void Hide() { Debug.Log("[ad] hide nend icon"); }
 }
 
 public class iMobileIconParams_Android { }

@@ -31,7 +31,7 @@ public class UIPanel : MonoBehaviour { }
 
 public class UIRoot : MonoBehaviour
 {
-	public enum Scaling { PixelPerfect, FixedSize, FixedSizeOnMobiles }
+	public enum Scaling { PixelPerfect, FixedSize }
 	public Scaling scalingStyle = Scaling.PixelPerfect;
 	public int manualHeight = 720;
 	public int minimumHeight = 320;

@@ -60,7 +60,6 @@ namespace UnityEngine
 			Engine.Register(this);
 		}
 
-		public bool activeSelf { get { return active; } }
 		public bool activeInHierarchy
 		{
 			get { return active && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }

@@ -44,7 +44,6 @@ namespace UnityEngine
 	{
 		public Collider collider;
 		public Vector3 point;
-		public float distance;
 	}
 
 	public static class Physics
@@ -72,7 +71,7 @@ namespace UnityEngine
 				if (!c.Bounds(out Vector3 min, out Vector3 max)) continue;
 				Vector3 grow = Vector3.one * radius;
 				if (Slab(ray, min - grow, max + grow, out float t) && t <= distance)
-					hits.Add(new RaycastHit { collider = c, point = ray.GetPoint(t), distance = t });
+					hits.Add(new RaycastHit { collider = c, point = ray.GetPoint(t) });
 			}
 			return hits.ToArray();
 		}

@@ -99,6 +99,13 @@ public static class Program
 				break;
 			case "slash": Slash(F(w[1]), F(w[2]), F(w[3]), F(w[4])); break;
 			case "key": Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1])); Frame(); break;
+			case "pause":
+			case "resume":
+				foreach (GameObject go in new List<GameObject>(AllObjects()))
+					go.SendMessage("OnApplicationPause", w[0] == "pause", SendMessageOptions.DontRequireReceiver);
+				Frame();
+				break;
+			case "screen": Engine.SetScreen(int.Parse(w[1]), int.Parse(w[2]), w.Length > 3 ? F(w[3]) : Screen.dpi); Frame(); break;
 			case "show": foreach (string s in Show(w.Length > 1 ? w[1] : null)) Console.WriteLine(s); break;
 			case "quit":
 				foreach (GameObject go in new List<GameObject>(AllObjects()))
@@ -160,8 +167,16 @@ public static class Program
 			List<string> parts = new List<string>();
 			UILabel label = go.GetComponent<UILabel>();
 			if (label != null && label.enabled) parts.Add("label \"" + label.text.Replace("\n", "\\n") + "\"");
+			if (label != null && label.enabled) Colour(parts, label.color);
 			UISprite sprite = go.GetComponent<UISprite>();
 			if (sprite != null) parts.Add("sprite " + sprite.spriteName);
+			if (sprite != null) Colour(parts, sprite.color);
+			UIButton button = go.GetComponent<UIButton>();
+			if (button != null && !button.enabled) parts.Add("disabled");
+			UISlider slider = go.GetComponent<UISlider>();
+			if (slider != null) parts.Add("slider " + slider.value.ToString("0.00", CultureInfo.InvariantCulture));
+			Vector3 scale = go.transform.localScale;
+			if (scale != Vector3.one) parts.Add("scale " + scale.x.ToString("0.00", CultureInfo.InvariantCulture));
 			TextMesh mesh = go.GetComponent<TextMesh>();
 			if (mesh != null) parts.Add("text \"" + mesh.text + "\"");
 			Renderer r = go.GetComponent<Renderer>();
@@ -172,6 +187,11 @@ public static class Program
 			if (parts.Count > 0) lines.Add(Path(go.transform) + ": " + string.Join(", ", parts));
 		}
 		return lines;
+	}
+
+	static void Colour(List<string> parts, Color c)
+	{
+		if (c.ToString() != Color.white.ToString()) parts.Add("colour " + c);
 	}
 
 	static bool IsUnder(Transform t, Transform root)

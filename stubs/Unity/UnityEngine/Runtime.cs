@@ -47,7 +47,8 @@ namespace UnityEngine
 
 	public static class GUIUtility
 	{
-		public static string systemCopyBuffer = "";
+		static string copyBuffer = "";
+		public static string systemCopyBuffer { get { return copyBuffer; } set { copyBuffer = value; Engine.Log("[clipboard] " + value); } }
 	}
 
 	/// <summary>Saved in a plain file (PLAYERPREFS, default PlayerPrefs.txt), one key=value a line.</summary>
@@ -146,7 +147,7 @@ namespace UnityEngine
 		public bool isPlaying { get; private set; }
 		public void Play() { isPlaying = true; Engine.Log("[audio] play " + (clip == null ? "none" : clip.name)); }
 		public void Pause() { isPlaying = false; Engine.Log("[audio] pause " + (clip == null ? "none" : clip.name)); }
-		public void Stop() { isPlaying = false; }
+		public void Stop() { isPlaying = false; Engine.Log("[audio] stop " + (clip == null ? "none" : clip.name)); }
 		public void PlayOneShot(AudioClip shot) { Engine.Log("[audio] play " + (shot == null ? "none" : shot.name)); }
 	}
 

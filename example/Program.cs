@@ -166,11 +166,17 @@ public static class Program
 			if (root != null && !IsUnder(go.transform, root.transform)) continue;
 			List<string> parts = new List<string>();
 			UILabel label = go.GetComponent<UILabel>();
-			if (label != null && label.enabled) parts.Add("label \"" + label.text.Replace("\n", "\\n") + "\"");
-			if (label != null && label.enabled) Colour(parts, label.color);
+			if (label != null && label.enabled)
+			{
+				parts.Add("label \"" + label.text.Replace("\n", "\\n") + "\"");
+				Colour(parts, label.color);
+			}
 			UISprite sprite = go.GetComponent<UISprite>();
-			if (sprite != null) parts.Add("sprite " + sprite.spriteName);
-			if (sprite != null) Colour(parts, sprite.color);
+			if (sprite != null)
+			{
+				parts.Add("sprite " + sprite.spriteName);
+				Colour(parts, sprite.color);
+			}
 			UIButton button = go.GetComponent<UIButton>();
 			if (button != null && !button.enabled) parts.Add("disabled");
 			UISlider slider = go.GetComponent<UISlider>();

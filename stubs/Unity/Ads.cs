@@ -1,5 +1,5 @@
 // Stand-ins for the ad SDKs (Nend, i-mobile, AdLantis and the banner/icon/splash network). Ads are not rebuilt:
-// each records what is showing and logs one line.
+// each call logs one line, and the banner/icon/splash network records what is showing.
 using System.Collections.Generic;
 using UnityEngine;
 

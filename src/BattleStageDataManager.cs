@@ -24,7 +24,7 @@ public class BattleStageDataManager {
 			} else {
 				datas.Add(patterns[(i * 7 + level) % kinds]);
 			}
-			datas.Add(wait.ToString("0.0"));
+			datas.Add(wait.ToString("0.0", System.Globalization.CultureInfo.InvariantCulture));
 		}
 		return datas.ToArray();
 	}

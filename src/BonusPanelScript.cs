@@ -136,6 +136,7 @@ public class BonusPanelScript : MonoBehaviour {
 			Text.text = System.String.Format("{0:D1}", count) + "人にご紹介頂きありがとうございます。";
 			Num.text = System.String.Format("x{0:D2}", count);
 		}else{
+			Text.text = System.String.Empty;
 			Num.text = System.String.Empty;
 		}
 		Fig.spriteName = "item_bone";

@@ -164,6 +164,10 @@ public class DisplayProductListScript : MonoBehaviour {
 				Destroy(dispObj);
 				dispObj = null;
 			}
+			if (www.error != null) {
+				MyDebug.Log(www.error);
+				yield break;
+			}
 			dispObj = (GameObject)Instantiate( assetBundle.Load("obj"+key,typeof(GameObject)) );
 			dispObj.transform.position = new Vector3(0,8000,3);
 			// Passing false frees the bundle but keeps the instantiated model.

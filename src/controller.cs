@@ -138,6 +138,11 @@ public class controller : MonoBehaviour {
 			MyDebug.Log("Loading " + url);
 		    yield return www;
 			MyDebug.Log("Loaded " + url);
+			if (www.error != null) {
+				MyDebug.Log(www.error);
+				ApplicationEnd();
+				yield break;
+			}
 			AssetBundle assetBundle = www.assetBundle;
 			GameObject[] gos = new GameObject[4];
 			for(int i=0; i<gos.Length; i++){
@@ -504,7 +509,7 @@ public class controller : MonoBehaviour {
 			case 4:
 			case 5:
 				Instantiate(Particles[_Heart], panel02Heart03.transform.position, Quaternion.identity);
-				gameData.Heart = gameData.Heart + 2;
+				gameData.Heart = Mathf.Min(gameData.Heart + 2, 6);
 				break;
 			}
 			gameData.snd.PlaySoundHeartUse();

@@ -1356,7 +1356,7 @@ public class controller_MeisanOutput2 : MonoBehaviour
                 // does not parse waits zero, so the next step runs on the next frame.
                 default:
                     // strをfloatに変換する
-                    if (!float.TryParse(nowPattern, out meisanInterval))
+                    if (!float.TryParse(nowPattern, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out meisanInterval))
                     {
                         DebugLog("Try Parse Error! value=" + nowPattern);
                         meisanInterval = 0;

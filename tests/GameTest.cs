@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Net;
 using System.Net.Http;
@@ -14,6 +15,7 @@ public abstract class GameTest : IDisposable
 {
 	static string server;
 	readonly string prefsFile = Path.GetTempFileName();
+	readonly CultureInfo culture = CultureInfo.CurrentCulture;
 
 	protected GameTest()
 	{
@@ -28,6 +30,7 @@ public abstract class GameTest : IDisposable
 	{
 		Engine.Reset();
 		File.Delete(prefsFile);
+		CultureInfo.CurrentCulture = culture;
 	}
 
 	static int FreePort()

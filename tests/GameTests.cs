@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using System.Net.Http;
 using UnityEngine;
@@ -37,6 +38,11 @@ public class GameTests : GameTest
 	[Fact]
 	public void LoadingShowsTheRegionItsModelsAndTheItemPanel()
 	{
+		Player();
+		MyPrefs.data.targetPrefID = 14;
+		Start("game");
+		Until(() => Engine.sceneName == "Main", 5f);
+
 		MyPrefs.data.items[2] = 3;
 		WithServer();
 		Player();
@@ -277,6 +283,7 @@ public class GameTests : GameTest
 	[Fact]
 	public void ClearingTheScriptEarnsStarsBonesAndARankingEntry()
 	{
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
 		MyPrefs.data.items[7] = 99;
 		Stage();
 		Play("08");

@@ -191,8 +191,8 @@ public class Meisan : MonoBehaviour {
 
 			hitret = this.Split( 0 , 180f ); 
 			switch( hitret ) {
-			case -1 :
-			case  0 : break;
+			case RET_SPLITSTATUS_INIT :
+			case RET_SPLITSTATUS_NOT_SPLIT : break;
 			default : gameData.PointManage( hitret ,  new Vector3( transform.position.x , transform.position.y , 0 ) ,true ); break;
 			}
 
@@ -226,7 +226,7 @@ public class Meisan : MonoBehaviour {
 					if( Mathf.Abs( transform.rotation.eulerAngles.z  - splitDeg ) < 1f || 0.1f <= splitTime ) {
 
 						switch( splitStatus ) {
-						case  1 : this.makeGo();
+						case RET_SPLITSTATUS_SPLIT_1 : this.makeGo();
 								  t3 = transform.FindChild( "obj3" );
 								  t4 = transform.FindChild( "obj4" );
 									  t3.parent = null;
@@ -235,7 +235,7 @@ public class Meisan : MonoBehaviour {
    									  t4.parent = go.transform;
 									  pow = 5f;
 									  break;
-						case 11 : this.makeGo();
+						case RET_SPLITSTATUS_SPLIT_1_ALLSLICE : this.makeGo();
 								  t3 = transform.FindChild( "obj3" );
 								  t4 = transform.FindChild( "obj4" );
 								      t3.parent = null;
@@ -244,13 +244,13 @@ public class Meisan : MonoBehaviour {
 								      t4.parent = go.transform;
 									  pow = 5f;
 									  break;
-						case  2 : this.makeGo();
+						case RET_SPLITSTATUS_SPLIT_2 : this.makeGo();
 								  t2 = transform.FindChild( "obj2" );
 						 			  t2.parent = null;
 						 			  t2.parent = go.transform;
 						 			  pow = 6f;
 						 			  break;
-						case  3 : this.makeGo();
+						case RET_SPLITSTATUS_SPLIT_3 : this.makeGo();
 								  t4 = transform.FindChild( "obj4" );
 						 			  t4.parent = null;
 						 			  t4.parent = go.transform;

@@ -447,13 +447,13 @@ public class controller : MonoBehaviour {
 		hitret = Mei.Split(d1, d2);
 		
 		switch(hitret){
-			case 0:
-			case -1:	
+			case Meisan.RET_SPLITSTATUS_NOT_SPLIT:
+			case Meisan.RET_SPLITSTATUS_INIT:	
 				break;
 			default:
 				gameData.PointManage(hitret, new Vector3(hitPoint.x, hitPoint.y, 0), false);
 				if (!isParticleSlash) break;
-				if(hitret != 9){
+				if(hitret != Meisan.RET_SPLITSTATUS_SPLIT_AFTERWAITING){
 					Instantiate(Particles[_Slash01], new Vector3(hitPoint.x, hitPoint.y, 8f), Quaternion.identity);
 					Instantiate(Particles[_Slash02], new Vector3(hitPoint.x, hitPoint.y, 3f), Quaternion.identity);
 				}else{
@@ -474,7 +474,7 @@ public class controller : MonoBehaviour {
 					psE.SlashStart(hitPoint, Quaternion.Euler(0, 0, -60f) * vecAdd);
 				}
 
-				if(hitret == 9){
+				if(hitret == Meisan.RET_SPLITSTATUS_SPLIT_AFTERWAITING){
 					gameData.snd.PlaySoundOtedama();
 				}else{
 					gameData.snd.PlaySoundSlash();

@@ -403,7 +403,7 @@ public class gameInfoDatas : MonoBehaviour {
 	/// </summary>
 	public void PointManage(int splitStatus, Vector3 pos, bool isNoComboChain){
 		
-		if(splitStatus != 9 && !isNoComboChain){
+		if(splitStatus != Meisan.RET_SPLITSTATUS_SPLIT_AFTERWAITING && !isNoComboChain){
 			if(Time.realtimeSinceStartup <= SeriesSlashTime + 0.2f){
 				SeriesCount++;
 				// The combo bonus is 200*2^(n-2), capped at 6400, so n=2 gives 200, n=3 gives 400,
@@ -428,23 +428,23 @@ public class gameInfoDatas : MonoBehaviour {
 		}
 		// Any splitStatus not listed here adds no base points.
 		switch(splitStatus){
-		case 1:
+		case Meisan.RET_SPLITSTATUS_SPLIT_1:
 			MyDebug.Log("Split 1 Point=" + 100 * (ItemExpup  ? 2 : 1));
 			PointManage2(0, 100 * (ItemExpup  ? 2 : 1), pos);
 				break;
-		case 11:
+		case Meisan.RET_SPLITSTATUS_SPLIT_1_ALLSLICE:
 			MyDebug.Log("Split AllSlice( Point=" + 2 * 100 * (ItemExpup  ? 2 : 1));
 			PointManage2(0, 2 * 100 * (ItemExpup  ? 2 : 1), pos);
 				break;
-		case 2:
+		case Meisan.RET_SPLITSTATUS_SPLIT_2:
 			MyDebug.Log("Split 2 Point=" + 50 * (ItemExpup  ? 2 : 1));
 			PointManage2(0, 50 * (ItemExpup  ? 2 : 1), pos);
 				break;
-		case 3:
+		case Meisan.RET_SPLITSTATUS_SPLIT_3:
 			MyDebug.Log("Split 3 Point=" + 50 * (ItemExpup  ? 2 : 1));
 			PointManage2(0, 50 * (ItemExpup  ? 2 : 1), pos);
 				break;
-		case 9:
+		case Meisan.RET_SPLITSTATUS_SPLIT_AFTERWAITING:
 			MyDebug.Log("Split 9 Point=" + 1 * (ItemExpup  ? 2 : 1));
 			PointManage2(0, 1 * (ItemExpup  ? 2 : 1), pos);
 				break;

@@ -67,8 +67,8 @@ public class DetailPanelScript : MonoBehaviour {
 	/// </summary>
 	public void setDetailPanel(int target, string strTarget){
 		string s = GameObject.Find ("MainController").GetComponent<Survivor> ().prefsInfo;
-		IDictionary productData = (IDictionary)MiniJSON.Json.Deserialize(s);
-		IDictionary prefInfo = (IDictionary)productData[strTarget];
+		IDictionary prefData = (IDictionary)MiniJSON.Json.Deserialize(s);
+		IDictionary prefInfo = (IDictionary)prefData[strTarget];
 		pr_name.GetComponent<UILabel>().text = (string)prefInfo["name"];
 		// The integer Random.Range excludes its upper bound, so this picks one of desc1 to desc5.
 		pr_caption.GetComponent<UILabel>().text = (string)prefInfo["desc" + Random.Range(1,6)];

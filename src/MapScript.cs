@@ -288,11 +288,11 @@ public class MapScript : MonoBehaviour
                         // left edge and the screen centre; subtracting 0.9 of it from the tapped
                         // region shifts the camera so the region sits left of centre, clear of the
                         // detail panel.
-                        Vector3 vvv = Camera.main.ScreenToWorldPoint(new Vector2((Screen.width - Screen.height ) * 0.5f, Screen.height * 0.5f)) - Camera.main.ScreenToWorldPoint(new Vector2(Screen.width * 0.5f, Screen.height * 0.5f));
-                        Vector3 vvvv = hit.transform.position - vvv * 0.9f;
-                        Vector3 vvvvv = new Vector3(vvvv.x, vvvv.y, -100.0f);
+                        Vector3 panelOffset = Camera.main.ScreenToWorldPoint(new Vector2((Screen.width - Screen.height ) * 0.5f, Screen.height * 0.5f)) - Camera.main.ScreenToWorldPoint(new Vector2(Screen.width * 0.5f, Screen.height * 0.5f));
+                        Vector3 targetPos = hit.transform.position - panelOffset * 0.9f;
+                        Vector3 cameraPos = new Vector3(targetPos.x, targetPos.y, -100.0f);
                     
-                        iTween.MoveTo(Camera.main.gameObject, iTween.Hash("position", vvvvv, "time", 0.2f, "easeType", "easeOutQuad"));
+                        iTween.MoveTo(Camera.main.gameObject, iTween.Hash("position", cameraPos, "time", 0.2f, "easeType", "easeOutQuad"));
                         
                         NGUITools.GetActive(detailPanelGO);
                         detailPanelGO.GetComponent<DetailPanelScript>().showDetailPanel();
@@ -445,8 +445,8 @@ public class MapScript : MonoBehaviour
     private void setMapStartPositionToLastTarget()
     {
         string nameStr = String.Format("pr{0:D2}a", MyPrefs.data.targetPrefID);
-        Vector3 posLastClearPref = GameObject.Find(nameStr).transform.position;
-        Camera.main.transform.position = new Vector3(posLastClearPref.x, posLastClearPref.y, -100.0f);
+        Vector3 posTargetPref = GameObject.Find(nameStr).transform.position;
+        Camera.main.transform.position = new Vector3(posTargetPref.x, posTargetPref.y, -100.0f);
     }
 
     public void showItemShop()

@@ -104,7 +104,7 @@ public class controller_MeisanOutput2 : MonoBehaviour
         /// Called once a frame by the controller until isEnd is true. meisanNo is the shared
         /// running object counter.
         /// </summary>
-        public virtual void Move(ref int a)
+        public virtual void Move(ref int meisanNo)
         {
         }
 

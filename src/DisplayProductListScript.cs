@@ -39,7 +39,7 @@ public class DisplayProductListScript : MonoBehaviour {
 		// At 16:9 the rect is (0.195, 0.25, 0.28, 0.5). At 4:3 the height is 0.375 and y is 0.1875
 		// + 0.125 = 0.3125, so the centre stays at 0.5.
 		float targetaspect = 16f / 9f;
-		float windowaspect = (float)Screen.width / (float)Screen.height;
+		float windowaspect = (float)Screen.width / Screen.height;
 		Rect newRect = new Rect (0.195F,0.25F * windowaspect / targetaspect + (targetaspect - windowaspect) / 2f / targetaspect,0.28F,0.5F * windowaspect / targetaspect);
 		productCamera.rect = newRect;
 	}

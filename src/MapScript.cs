@@ -197,7 +197,7 @@ public class MapScript : MonoBehaviour
         dispMoney.text = "ボーン " + MyPrefs.data.money.ToString();
         dispStamina.text = "スタミナ" + String.Format("{0:D3}", MyPrefs.data.stamina) + "/100";
 
-        staminaSlider.value = (float)MyPrefs.data.stamina / 100.0f;
+        staminaSlider.value = MyPrefs.data.stamina / 100.0f;
         
         if (isMapDrag)
         {
@@ -1013,7 +1013,7 @@ public class MapScript : MonoBehaviour
             MyDebug.Log("Gain Stamina!");
 
             dispStamina.text = "スタミナ" + String.Format("{0:D3}", MyPrefs.data.stamina) + "/100";
-            staminaSlider.value = (float)MyPrefs.data.stamina / 100.0f;
+            staminaSlider.value = MyPrefs.data.stamina / 100.0f;
         }
     }
     

@@ -27,10 +27,10 @@ public class PostSerial : MonoBehaviour {
 		
 		WWWForm form = new WWWForm();
 		form.AddField("user_id", MyPrefs.data.userID);
-		form.AddField("serial_code", serialStr.ToString());
+		form.AddField("serial_code", serialStr);
 		
 		MyDebug.Log("user_id:" + MyPrefs.data.userID);
-		MyDebug.Log("serial_code:" + serialStr.ToString());
+		MyDebug.Log("serial_code:" + serialStr);
 
 		WWW www = new WWW( "http://game-server.example/serialcode/checkMySerial.php", form);
 		

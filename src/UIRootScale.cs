@@ -36,7 +36,7 @@ public class UIRootScale : MonoBehaviour
         int height = manualHeight;
         // Above 1 means the screen is narrower than 1136:640, so the virtual height grows to keep
         // the full width; e.g. 4:3 gives 640*1.33 ≈ 853.
-        float ratio_x = (float)(Screen.height * manualWidth) / (float)(Screen.width * manualHeight);
+        float ratio_x = (float)(Screen.height * manualWidth) / (Screen.width * manualHeight);
         if (ratio_x > 1) {
             height = (int)(height * ratio_x);
         }

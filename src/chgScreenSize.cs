@@ -5,7 +5,7 @@ public class chgScreenSize : MonoBehaviour {
 	void Awake () {
 		GameObject mainCamera =  GameObject.FindWithTag( "MainCamera");
 
-		float aspect = (float)Screen.width / (float)Screen.height;
+		float aspect = (float)Screen.width / Screen.height;
 		float height = mainCamera.camera.orthographicSize * 2f;
 
 		// A plane is 10 units across at scale 1, so this fills the orthographic view. Example:

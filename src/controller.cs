@@ -63,10 +63,7 @@ public class controller : MonoBehaviour {
 	Vector3 vecAdd;
 	float degZ1;
 	float degZ2;
-	float VeloY;
-	float VeloX;
 	bool isBombSound;
-	bool upRet;
 	Vector3 vecBase2;
 	ParticleslashEffect psE;
 	kunais kuna;
@@ -96,7 +93,7 @@ public class controller : MonoBehaviour {
 		MyDebug.Log("Diff="+MyPrefs.data.targetDifficulty+", Pref="+MyPrefs.data.targetPrefID+", Level="+MyPrefs.data.prefsInfo[MyPrefs.data.targetPrefID,MyPrefs.data.targetDifficulty].prefNo);	
 
 		//カメラの座標取得
-		gameData.Xmax =  Cam.orthographicSize * ((float)Screen.width / (float)Screen.height);
+		gameData.Xmax =  Cam.orthographicSize * ((float)Screen.width / Screen.height);
 		gameData.Ymax =  Cam.orthographicSize;
 		gameData.Xmin =  gameData.Xmax * -1f;
 		gameData.Ymin =  gameData.Ymax * -1f;
@@ -105,8 +102,8 @@ public class controller : MonoBehaviour {
 		gameData.Xlen[0]= gameData.Xlen[1] = gameData.Xmax - gameData.Xmin;
 		gameData.Ylen[0]= gameData.Ylen[1] = gameData.Ymax - gameData.Ymin;
 		for(int i=2; i<=20; i++){
-			gameData.Xlen[i] = gameData.Xlen[1] / (float)i;
-			gameData.Ylen[i] = gameData.Ylen[1] / (float)i;
+			gameData.Xlen[i] = gameData.Xlen[1] / i;
+			gameData.Ylen[i] = gameData.Ylen[1] / i;
 		}
 		gameData.XYSlant = Mathf.Sqrt(Mathf.Pow((gameData.Xmax - gameData.Xmin), 2) + Mathf.Pow((gameData.Ymax - gameData.Ymin), 2));
 		gameData.Xmax2 =  gameData.Xmax - gameData.Xlen[20];

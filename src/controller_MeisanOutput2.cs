@@ -858,7 +858,6 @@ public class controller_MeisanOutput2 : MonoBehaviour
     private float MoveEndTime = 0;
     private int ri;
     private int mi;
-    private bool mret;
     private int mTaskCount;
 
     public void SetGameData(gameInfoDatas _gameData)

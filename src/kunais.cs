@@ -22,7 +22,6 @@ public class kunais : MonoBehaviour {
 		}
 	}
 	private GameObject obj;
-	private Meisan Mei;
 	
 	private bool isMove;
 	private gameInfoDatas gameData;

@@ -123,9 +123,9 @@ public class DisplayProductListScript : MonoBehaviour {
 		IDictionary productData = (IDictionary)MiniJSON.Json.Deserialize(s);
 		// Keys are two-digit strings. Region 7, product 2 reads "07" then "02" and loads "07_02".
 		IDictionary productInfo = (IDictionary)productData[System.String.Format("{0:D2}", prefID)];
-		IDictionary productInfo2 = (IDictionary)productInfo[System.String.Format("{0:D2}", productIdx)];
-		productTitle.text = (string)productInfo2["name"];
-		productDesc.text = (string)productInfo2["desc"];
+		IDictionary product = (IDictionary)productInfo[System.String.Format("{0:D2}", productIdx)];
+		productTitle.text = (string)product["name"];
+		productDesc.text = (string)product["desc"];
 
 		s = GameObject.Find ("MainController").GetComponent<Survivor> ().prefsInfo;
 		IDictionary prefData = (IDictionary)MiniJSON.Json.Deserialize(s);

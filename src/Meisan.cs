@@ -141,7 +141,7 @@ public class Meisan : MonoBehaviour {
 	private float pow;			
 	private float moveVec;
 	private Meisan cs_Meisan;
-	private GameObject go2;
+	private GameObject goOutFire;
 	private int hitret;
 	private float degZ1Bk;
 	private float degZ2Bk;
@@ -180,8 +180,8 @@ public class Meisan : MonoBehaviour {
 			if( isOutFlag ) {
 				gameData.Heart -= 2;
 				gameData.OutCount++;
-				go2 = (GameObject)Instantiate( gameData.goOutFire , new Vector3( transform.position.x , gameData.Ymin , 9f ) , Quaternion.identity );
-				go2.SendMessage( "Init" , gameData.Ymin  );
+				goOutFire = (GameObject)Instantiate( gameData.goOutFire , new Vector3( transform.position.x , gameData.Ymin , 9f ) , Quaternion.identity );
+				goOutFire.SendMessage( "Init" , gameData.Ymin  );
 				gameData.snd.PlaySoundHeartBreak();
 			}
 			Destroy( gameObject );

@@ -399,8 +399,8 @@ public class TitleController : MonoBehaviour
         MyPrefs.data.prefsInfo[MyPrefs.data.ownPref, 2].isGetStar3 = true;
         
         // pref-info
-        string str2 = GameObject.Find("TitleController").GetComponent<Survivor>().prefsInfo;
-        IDictionary dict = (IDictionary)Json.Deserialize(str2);
+        string prefsInfo = GameObject.Find("TitleController").GetComponent<Survivor>().prefsInfo;
+        IDictionary dict = (IDictionary)Json.Deserialize(prefsInfo);
         
         IDictionary pref = (IDictionary)dict[string.Format("{0:D2}", MyPrefs.data.ownPref)];
         IList neighbor = (IList)pref["neighbor"];
@@ -425,8 +425,8 @@ public class TitleController : MonoBehaviour
         
         // The first 8 hex digits of the GUID fit in a uint and are shown as 10 zero-padded digits,
         // which is why own serials are 10 long.
-        uint a = System.Convert.ToUInt32(MyPrefs.data.userID.Substring(0, 8), 16);
-        mySerialLabel.text = string.Format("{0:D10}", a);
+        uint serial = System.Convert.ToUInt32(MyPrefs.data.userID.Substring(0, 8), 16);
+        mySerialLabel.text = string.Format("{0:D10}", serial);
 
         NGUITools.SetActive(titleGO, false);
         NGUITools.SetActive(serialCodeGO, true);
@@ -448,9 +448,9 @@ public class TitleController : MonoBehaviour
     {        
         mySound.playSeBtn();
         
-        uint a = System.Convert.ToUInt32(MyPrefs.data.userID.Substring(0, 8), 16);
+        uint serial = System.Convert.ToUInt32(MyPrefs.data.userID.Substring(0, 8), 16);
 
-        MyUtility.CopyMySerial(a);
+        MyUtility.CopyMySerial(serial);
     }
 
     // シリアル番号入力画面

@@ -1421,9 +1421,9 @@ public class controller_MeisanOutput2 : MonoBehaviour
         var timer = Time.realtimeSinceStartup;
         // The prefix is the seconds since start modulo 100 and the milliseconds, so 123.4567 s
         // logs as "[23.456]".
-        var s1 = ((int)timer) % 100;
-        var s2 = ((int)(timer * 1000)) % 1000;
-        MyDebug.Log("[" + s1 + "." + string.Format("{0:000}", s2) + "] " + s);
+        var sec = ((int)timer) % 100;
+        var msec = ((int)(timer * 1000)) % 1000;
+        MyDebug.Log("[" + sec + "." + string.Format("{0:000}", msec) + "] " + s);
     }
 
     private void DebugLog2(string s)

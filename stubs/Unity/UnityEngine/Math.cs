@@ -148,6 +148,6 @@ namespace UnityEngine
 		// The maximum is excluded for whole numbers.
 		public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
 		// Both ends are included for floats.
-		public static float Range(float min, float max) { return min + (float)(rng.Next(0, 1 << 24) / (double)((1 << 24) - 1)) * (max - min); }
+		public static float Range(float min, float max) { return min + rng.Next(0, 1 << 24) / (float)((1 << 24) - 1) * (max - min); }
 	}
 }
